@@ -1,5 +1,5 @@
 using Acdb = Autodesk.AutoCAD.DatabaseServices;
-using GALTEVAN_JasonSerielData;
+using CDCD_JasonSerielData;
 using CDCS_API;
 using CDCS_Static;
 using CDCS_Util;

@@ -1,6 +1,6 @@
 using Acdb = Autodesk.AutoCAD.DatabaseServices;
 using AcGe = Autodesk.AutoCAD.Geometry;
-using GALTEVAN_JasonSerielData;
+using CDCD_JasonSerielData;
 using CDCS_API;
 using CDCS_Static;
 using CDCS_Util;

@@ -1,4 +1,4 @@
-using GALTEVAN_JasonSerielData;
+using CDCD_JasonSerielData;
 using CDCS_API;
 using CDCS_Static;
 using Newtonsoft.Json;

@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
-using GALTEVAN_JasonSerielData;
+using CDCD_JasonSerielData;
 using System.IO;
-using MELLENOR_Util;
+using CDCS_Util;
 using Autodesk.AutoCAD.Runtime;
-using MELLENOR_Static;
+using CDCS_Static;
 
 namespace EvbeLia
 {

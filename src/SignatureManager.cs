@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Collections.Generic;
 using System.Linq;
-using GALTEVAN_JasonSerielData;
+using CDCD_JasonSerielData;
 using CDCS_Util;
 using CDCS_API;
 using CDCS_Static;

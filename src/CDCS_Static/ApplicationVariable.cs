@@ -1,0 +1,13 @@
+using CDCD_JasonSerielData;
+
+namespace CDCS_Static
+{
+    /// <summary>
+    /// 程序运行中共用的变量
+    /// </summary>
+    public static class ApplicationVariable
+    {
+        public static TokenInfo tokenInfo { get; set; }
+        public static string workSpace { get; set; }   //本地工作空间
+    }
+}

@@ -1,0 +1,59 @@
+using CDCS_Static;
+using System;
+using System.ComponentModel;
+using System.IO;
+using System.Reflection;
+
+namespace CDCS_Util
+{
+    /// <summary>
+    /// 共通方法
+    /// </summary>
+    public static class CommonUtil
+    {
+        /// <summary>
+        /// 对象转字符串，null和DBNull返回""
+        /// </summary>
+        public static string objToStr(object obj)
+        {
+            if (obj == null || obj == DBNull.Value) return "";
+            return obj.ToString();
+        }
+
+        /// <summary>
+        /// 插件所在的目录
+        /// </summary>
+        public static string GetApplicationPath()
+        {
+            return Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
+        }
+
+        /// <summary>
+        /// 配置文件：插件目录上两级的配置目录下
+        /// </summary>
+        public static string GetConfigFile()
+        {
+            string rootDirectory = Directory.GetParent(FileUtil.ToRealDirectory(GetApplicationPath())).Parent.FullName;
+            return FileUtil.ToRealDirectory(rootDirectory) + CommonConstant.CONFIGFOLD + "\\" + CommonConstant.CONFIGNAME;
+        }
+
+        /// <summary>
+        /// URL末尾补上"/"
+        /// </summary>
+        public static string ToRealURL(string url)
+        {
+            if (url.EndsWith("/")) return url;
+            return url + "/";
+        }
+
+        /// <summary>
+        /// 取枚举的Description
+        /// </summary>
+        public static string GetEnumDescription(Enum value)
+        {
+            FieldInfo field = value.GetType().GetField(value.ToString());
+            DescriptionAttribute attr = field == null ? null : (DescriptionAttribute)Attribute.GetCustomAttribute(field, typeof(DescriptionAttribute));
+            return attr == null ? value.ToString() : attr.Description;
+        }
+    }
+}
