@@ -1,0 +1,24 @@
+using CDCD_JasonSerielData;
+using CDCS_Static;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace CDCS_API
+{
+    /// <summary>
+    /// 共通微服务
+    /// </summary>
+    public static class CommonAPI
+    {
+        public static string getPrimaryKeyId()
+        {
+            return HttpHelper.Post(CommonConstant.SERVICE_URL_KEY, "CommonAPI/getPrimaryKeyId", new { }, null);
+        }
+
+        public static string getSpecialtyList(string token)
+        {
+            return HttpHelper.Post(CommonConstant.SERVICE_URL_KEY, "CommonAPI/getSpecialtyList", new { }, token);
+        }
+    }
+}

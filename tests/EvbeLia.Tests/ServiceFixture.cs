@@ -1,0 +1,45 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using CDCD_JasonSerielData;
+using CDCS_Static;
+using CDCS_Util;
+using StubServer;
+
+namespace EvbeLia.Tests
+{
+    /// <summary>
+    /// Starts the service stand-in from its seed, points the settings at it and signs in.
+    /// </summary>
+    public class ServiceFixture : IDisposable
+    {
+        public readonly Server Server;
+
+        public ServiceFixture()
+        {
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            Server = new Server(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "seed.json")));
+            Server.Start(port);
+            string url = "http://127.0.0.1:" + port + "/";
+            IniUtil.WriteValue(CommonConstant.COMMOM_SECTION, CommonConstant.SERVICE_URL_KEY, url, CommonUtil.GetConfigFile());
+            IniUtil.WriteValue(CommonConstant.COMMOM_SECTION, CommonConstant.OAUTH_URL_KEY, url, CommonUtil.GetConfigFile());
+            Hashtable login = new LoginModel().loginVertify("zhangsan", "123456");
+            ApplicationVariable.tokenInfo = (TokenInfo)login["tokeninfo"];
+        }
+
+        public string Token
+        {
+            get { return ApplicationVariable.tokenInfo.access_token; }
+        }
+
+        public void Dispose()
+        {
+            Server.Stop();
+        }
+    }
+}
