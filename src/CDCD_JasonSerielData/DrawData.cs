@@ -1,14 +1,40 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace CDCD_JasonSerielData
 {
     public enum MsgType { error, warn }
 
     /// <summary>
+    /// 标准检查的消息，按类型收集
+    /// </summary>
+    public class CheckMessage
+    {
+        public List<string> errorMsgs { get; set; } = new List<string>();
+        public List<string> warnMsgs { get; set; } = new List<string>();
+
+        public void PutMsg(string msg, MsgType type)
+        {
+            (type == MsgType.error ? errorMsgs : warnMsgs).Add(msg);
+        }
+
+        // 0:正确 1:警告 2:错误
+        internal int GetImageType()
+        {
+            return errorMsgs.Count > 0 ? 2 : warnMsgs.Count > 0 ? 1 : 0;
+        }
+
+        internal string GetCheckInfo()
+        {
+            return string.Join(",\r\n", errorMsgs.Concat(warnMsgs));
+        }
+    }
+
+    /// <summary>
     /// 标准检查中一张图纸的信息
     /// </summary>
-    public class CheckData
+    public class CheckData : CheckMessage
     {
         public string dwgFileName { get; set; }
         public string drawCode { get; set; }
@@ -31,12 +57,26 @@ namespace CDCD_JasonSerielData
         public bool localFileIsLast { get; set; }
         public bool bNeedStandardCheck { get; set; }
         public List<DrawFrameAttributeInfo> drawFrameAttributeInfoList { get; set; } = new List<DrawFrameAttributeInfo>();
+
+        /// <summary>
+        /// 图纸一行，其后每个图框一行；图纸的图标取图纸和图框中最严重的
+        /// </summary>
+        public void CreateDrawFrameCheckResultInfoList(List<DrawFrameCheckResultInfo> list, int index)
+        {
+            DrawFrameCheckResultInfo dwgRow = new DrawFrameCheckResultInfo { NodeFlag = 0, index = index, blockName = dwgFileName, checkInfo = GetCheckInfo() };
+            dwgRow.ImageType = Math.Max(GetImageType(), drawFrameAttributeInfoList.Select(f => f.GetImageType()).DefaultIfEmpty(0).Max());
+            list.Add(dwgRow);
+            foreach (DrawFrameAttributeInfo frame in drawFrameAttributeInfoList)
+            {
+                list.Add(new DrawFrameCheckResultInfo { NodeFlag = 1, index = index, blockName = frame.blockName, ImageType = frame.GetImageType(), checkInfo = frame.GetCheckInfo() });
+            }
+        }
     }
 
     /// <summary>
     /// 图框的属性，21个图签字段的顺序同CommonConstant.DRAW_FRAME_ATTRIBUTES
     /// </summary>
-    public class DrawFrameAttributeInfo
+    public class DrawFrameAttributeInfo : CheckMessage
     {
         public string blockName { get; set; }
         public string drawFrameSize { get; set; }
@@ -71,11 +111,13 @@ namespace CDCD_JasonSerielData
 
     public class DrawFrameCheckResultInfo
     {
-        public int NodeFlag { get; set; }   //1:图框
+        public int NodeFlag { get; set; }   //0:图纸 1:图框
+        public int index { get; set; }      //图纸序号
         public string blockName { get; set; }
         public string drawingFrame { get; set; }
         public int ImageType { get; set; }  //0:正确 1:警告 2:错误
         public string imageIndex { get; set; }
+        public string checkInfo { get; set; }
     }
 
     public class DesignFileListResultData

@@ -9,5 +9,6 @@ namespace CDCS_Static
     {
         public static TokenInfo tokenInfo { get; set; }
         public static string workSpace { get; set; }   //本地工作空间
+        public static StandardCheckCommonValue standardCheckCommonValue { get; set; } = new StandardCheckCommonValue();
     }
 }

@@ -9,14 +9,14 @@ namespace CDCS_Static
         public const string REQ_STATUS_CODE_OK = "200";
 
         #region 图框
-        public const string DRAW_FORMALVIEW_KEY = "VELMENIX-";     //正式图框名前缀
+        public const string DRAW_FORMALVIEW_KEY = "正式图";        //正式图框名前缀
         public const string DRAW_INFORMAL_LIST_KEY = "C-";         //非正式图框名前缀
         public const string UNKNOWN_DRAW_SIZE_KEY = "未知";
         // 只检查图号的图框
         public static readonly string[] DRAW_ALLCHECK_DRAWCODE_NAME = { "C-A0", "C-A1", "C-A2", "C-A3", "C-A4" };
         // 全部检查的图框
-        public static readonly string[] DRAW_ALLCHECK_FRAMENAME = { "VELMENIX-A0", "VELMENIX-A1", "VELMENIX-A2", "VELMENIX-A3", "VELMENIX-A4" };
-        public static readonly string[] DRAW_FRAME_BLOCK_NAMES = { "VELMENIX-A0", "VELMENIX-A1", "VELMENIX-A2", "VELMENIX-A3", "VELMENIX-A4",
+        public static readonly string[] DRAW_ALLCHECK_FRAMENAME = { "正式图-A0", "正式图-A1", "正式图-A2", "正式图-A3", "正式图-A4" };
+        public static readonly string[] DRAW_FRAME_BLOCK_NAMES = { "正式图-A0", "正式图-A1", "正式图-A2", "正式图-A3", "正式图-A4",
             "C-A0", "C-A1", "C-A2", "C-A3", "C-A4", "ML-A1", "ML-A4" };
         // 图签属性，顺序同DrawFrameAttributeInfo
         public static readonly string[] DRAW_FRAME_ATTRIBUTES = { "建设单位", "项目名称", "图号", "图名", "设计编号", "比例", "设计阶段", "专业", "子项名称",

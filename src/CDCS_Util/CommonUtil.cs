@@ -47,6 +47,14 @@ namespace CDCS_Util
         }
 
         /// <summary>
+        /// 状态图标的全路径
+        /// </summary>
+        public static string GetImagePath(string imageName)
+        {
+            return Path.Combine(GetApplicationPath(), "Images", imageName);
+        }
+
+        /// <summary>
         /// 取枚举的Description
         /// </summary>
         public static string GetEnumDescription(Enum value)

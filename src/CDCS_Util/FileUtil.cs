@@ -1,7 +1,9 @@
+using CDCS_Static;
 using System;
 using System.IO;
 using System.Security.Cryptography;
 using System.Text;
+using System.Text.RegularExpressions;
 
 namespace CDCS_Util
 {
@@ -102,6 +104,15 @@ namespace CDCS_Util
             {
                 return false;
             }
+        }
+
+        /// <summary>
+        /// 文件名合法时返回""，否则返回提示信息
+        /// </summary>
+        public static string FileNameHaveIllegalChar(string name)
+        {
+            if (!Regex.IsMatch(name, "[" + CommonConstant.FILE_NAME_ILLEGAL_CHA + "]")) return "";
+            return "文件名" + MessageConstant.MESSAGE_I_233;
         }
 
         public static void DeleteFile(string file)

@@ -1,0 +1,40 @@
+// Plain stand-in for the AutoCAD .NET API (Autodesk.AutoCAD.Geometry): only the members the
+// project's code calls. It draws and renders nothing.
+namespace Autodesk.AutoCAD.Geometry
+{
+    public struct Point3d
+    {
+        public Point3d(double x, double y, double z)
+        {
+            X = x;
+            Y = y;
+            Z = z;
+        }
+
+        public double X { get; }
+        public double Y { get; }
+        public double Z { get; }
+    }
+
+    public struct Scale3d
+    {
+        public Scale3d(double x, double y, double z)
+        {
+            X = x;
+            Y = y;
+            Z = z;
+        }
+
+        public double X { get; }
+        public double Y { get; }
+        public double Z { get; }
+    }
+}
+
+namespace Autodesk.AutoCAD.Runtime
+{
+    public class Exception : System.Exception
+    {
+        public Exception(string message) : base(message) { }
+    }
+}
