@@ -98,6 +98,24 @@ namespace Autodesk.AutoCAD.DatabaseServices
             Filename = fileName;
         }
 
+        public ObjectId AttachXref(string fileName, string blockName)
+        {
+            return AddXref(fileName, blockName, false);
+        }
+
+        public ObjectId OverlayXref(string fileName, string blockName)
+        {
+            return AddXref(fileName, blockName, true);
+        }
+
+        // an external reference is a block table record that names its file
+        private ObjectId AddXref(string fileName, string blockName, bool overlay)
+        {
+            if (!File.Exists(fileName)) throw new Runtime.Exception("eFileNotFound");
+            BlockTable bt = (BlockTable)BlockTableId.GetObject(OpenMode.ForWrite);
+            return bt.Add(new BlockTableRecord { Name = blockName, PathName = fileName, IsFromExternalReference = true, IsFromOverlayReference = overlay });
+        }
+
         internal ObjectId Add(DBObject obj)
         {
             if (obj.Database != this)
@@ -216,6 +234,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
     {
         public string Name { get; set; }
         public bool IsOff { get; set; }
+        public Colors.Color Color { get; set; } = Colors.Color.FromColorIndex(Colors.ColorMethod.ByAci, 7);
     }
 
     [JsonObject]
@@ -228,6 +247,9 @@ namespace Autodesk.AutoCAD.DatabaseServices
         internal List<long> Entities = new List<long>();
 
         public string Name { get; set; }
+        public string PathName { get; set; }
+        public bool IsFromExternalReference { get; set; }
+        public bool IsFromOverlayReference { get; set; }
 
         public ObjectId AppendEntity(Entity entity)
         {
@@ -260,6 +282,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public Geometry.Point3d Position { get; set; }
         public Geometry.Scale3d ScaleFactors { get; set; } = new Geometry.Scale3d(1, 1, 1);
+        public double Rotation { get; set; }
         [JsonIgnore]
         public ObjectId BlockTableRecord => new ObjectId(Database, BlockTableRecordHandle);
         [JsonIgnore]

@@ -38,3 +38,18 @@ namespace Autodesk.AutoCAD.Runtime
         public Exception(string message) : base(message) { }
     }
 }
+
+namespace Autodesk.AutoCAD.Colors
+{
+    public enum ColorMethod { ByAci }
+
+    public class Color
+    {
+        public short ColorIndex { get; set; }
+
+        public static Color FromColorIndex(ColorMethod colorMethod, short colorIndex)
+        {
+            return new Color { ColorIndex = colorIndex };
+        }
+    }
+}

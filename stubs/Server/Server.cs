@@ -27,6 +27,7 @@ namespace StubServer
             db = JObject.Parse(seedJson);
             AddServiceRoutes();
             AddFrameRoutes();
+            AddLayerRoutes();
         }
 
         public void Start(int port)
