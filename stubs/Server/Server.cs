@@ -26,6 +26,7 @@ namespace StubServer
         {
             db = JObject.Parse(seedJson);
             AddServiceRoutes();
+            AddProjectRoutes();
         }
 
         public void Start(int port)
