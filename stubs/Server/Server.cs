@@ -18,7 +18,10 @@ namespace StubServer
         public const string OK = "200";
         private readonly HttpListener listener = new HttpListener();
         private readonly Dictionary<string, Func<JObject, object>> routes = new Dictionary<string, Func<JObject, object>>();
-        private readonly HashSet<string> tokens = new HashSet<string>();
+        // signed-in user by token
+        private readonly Dictionary<string, string> tokens = new Dictionary<string, string>();
+        // the user whose token came with the request being handled
+        private string requestUser;
         // records by collection name
         private readonly JObject db;
 
@@ -28,6 +31,7 @@ namespace StubServer
             AddServiceRoutes();
             AddFrameRoutes();
             AddLayerRoutes();
+            AddProjectRoutes();
         }
 
         public void Start(int port)
@@ -66,9 +70,10 @@ namespace StubServer
             string token = request.Headers["Authorization"];
             Func<JObject, object> route;
             object result;
+            requestUser = null;
             if (!routes.TryGetValue(request.Url.AbsolutePath.Trim('/'), out route))
                 result = Fail("404", "no such route");
-            else if (token != null && !tokens.Contains(token))
+            else if (token != null && !tokens.TryGetValue(token, out requestUser))
                 result = Fail("401", "token invalid");
             else
                 result = route(req);

@@ -55,7 +55,7 @@ namespace StubServer
             int flag = user == null ? 1 : (bool?)user["disabled"] == true ? 2 : !Same(user["userLoginPassword"], req["userpass"]) ? 3 : 0;
             if (flag != 0) return Reply(new { loginflag = flag });
             string token = "tk" + Guid.NewGuid().ToString("N");
-            tokens.Add(token);
+            tokens.Add(token, (string)user["userId"]);
             return Reply(new { loginflag = 0, tokenInfo = new { access_token = token, user_id = user["userId"] }, StaticRole = user["StaticRole"] });
         }
 
