@@ -73,17 +73,18 @@ namespace CDCS_Static
         public const string PROJEC_INFO_CHECK = "PROJECT_INFO_CHECK";
         public const string REQUIRED_FIELDS_CHECK = "REQUIRED_FIELDS_CHECK";
         public const string USER_ACCORDWITH_ROLE_CHECK = "USER_ACCORDWITH_ROLE_CHECK";
+        // 项目数据的键，签字人的键即项目角色代码
         public const string ATTR_PROJECT_NAME_KEY = "projectName";
-        public const string ATTR_CONSTRUCTION_UNIT_KEY = "constructionUnit";
+        public const string ATTR_CONSTRUCTION_UNIT_KEY = "buildUnit";
         public const string ATTR_SUBITEM_NAME_KEY = "subitemName";
         public const string ATTR_DESIGN_CODE_KEY = "designCode";
-        public const string ATTR_EXAMINE_APPROVE_USER_KEY = "examineApproveUser";
-        public const string ATTR_REGISTERED_ARCHITECT_KEY = "registeredArchitect";
-        public const string ATTR_ATTR_SPECIALTY_REGISTERED_KEY = "specialtyRegistered";
-        public const string ATTR_EXAMINE_USER_KEY = "examineUser";
-        public const string ATTR_PROOFREAD_USER_KEY = "proofreadUser";
-        public const string ATTR_DESIGNER_USER_KEY = "designerUser";
-        public const string ATTR_DRAWING_USER_KEY = "drawingUser";
+        public const string ATTR_EXAMINE_APPROVE_USER_KEY = "examineApprove";
+        public const string ATTR_REGISTERED_ARCHITECT_KEY = "projectLeader";
+        public const string ATTR_ATTR_SPECIALTY_REGISTERED_KEY = "professionalLeader";
+        public const string ATTR_EXAMINE_USER_KEY = "examine";
+        public const string ATTR_PROOFREAD_USER_KEY = "proofread";
+        public const string ATTR_DESIGNER_USER_KEY = "designer";
+        public const string ATTR_DRAWING_USER_KEY = "drawing";
         #endregion
 
         // 签名进度条当前值

@@ -6,6 +6,9 @@ namespace StubServer
 {
     public partial class Server
     {
+        // the project roles that sign a title block
+        private static readonly string[] SigningRoles = { "examineApprove", "projectLeader", "professionalLeader", "examine", "proofread", "designer", "drawing" };
+
         private void AddFrameRoutes()
         {
             routes["CooperationSystemAPI/getDrawFrameList"] = req => List(Records("drawFrames"));
@@ -34,6 +37,24 @@ namespace StubServer
                 if (frame == null) return Fail("500", "图框不存在");
                 frame.Remove();
                 return Reply(null);
+            };
+            // 图签应填的项目数据：项目名称、建设单位、子项名称、设计编号和各签字角色的人员
+            routes["ProjectAPI/getDrawFrameAttrDataForCurrentDwgFile"] = req =>
+            {
+                JObject packet = Records("packets").Cast<JObject>().FirstOrDefault(p => Same(p["projectPacketId"], req["packetId"]));
+                JObject subitem = Find("subitems", req, "projectSubitemId").FirstOrDefault();
+                if (packet == null || subitem == null) return Fail("500", "子项不存在");
+                JObject project = Find("projects", packet, "projectId").First();
+                JArray attrs = new JArray();
+                foreach (string key in new[] { "projectName", "buildUnit", "designCode" }) attrs.Add(new JObject { ["attributeKey"] = key, ["attributeValue"] = project[key] });
+                attrs.Add(new JObject { ["attributeKey"] = "subitemName", ["attributeValue"] = subitem["subitemName"] });
+                var roles = Find("projectRoles", req, "projectSubitemId", "specialtyCode").ToList();
+                foreach (string role in SigningRoles)
+                {
+                    var users = Records("users").Where(u => roles.Any(r => Same(r["roleCode"], role) && Same(r["userId"], u["userId"])));
+                    attrs.Add(new JObject { ["attributeKey"] = role, ["attributeValue"] = new JArray(users.Select(u => new JObject { ["userDisplayName"] = u["userDisplayName"] })) });
+                }
+                return Obj(attrs);
             };
             routes["CommonAPI/getPrimaryKeyId"] = req => Obj(NewId(""));
             routes["CooperationSystemAPI/GetCatalogKeySortList"] = req => List(Find("catalogKeys", req, "specialtyCode"));

@@ -31,7 +31,7 @@ namespace EvbeLia.Tests
         public void PeopleAndRolesOfTheProject()
         {
             Assert.Equal(new[] { "张三", "李四" }, Ids(model.getProjectUserList("p1", "pk1", "JZ", token).data.LIST, u => u.userDisplayName));
-            Assert.Equal(new[] { "designer", "professionalLeader", "arch-struc" }, Ids(model.GetUserProjectRoleList("p1", "u1", token), r => r.roleCode));
+            Assert.Equal(new[] { "designer", "professionalLeader", "arch-struc", "drawing" }, Ids(model.GetUserProjectRoleList("p1", "u1", token), r => r.roleCode));
             Assert.Equal(new[] { "JG" }, Ids(model.getSpecialtyListForProfessionalLeaderBySubitemId("s1"), s => s.specialtyCode));
             Assert.Equal(new[] { "s1" }, Ids(model.GetResponsibleSubitemInfo("p1", "pk1").data.LIST, s => s.projectSubitemId));
             var dynamicRole = new SubitemSpecialtyDynamicRoleExistRequestData { projectSubitemId = "s1", userId = "u1" };
