@@ -47,6 +47,54 @@ namespace CDCS_Util
         }
 
         /// <summary>
+        /// NAS上的图纸目录：NAS根/项目/工程包/分项/专业/
+        /// </summary>
+        public static string GetServerDwgFileUrl(string projectId, string projectPacketId, string projectSubitemId, string specialtyCode)
+        {
+            return ToRealURL(CommonConstant.NAS_SERVER_PATH) + projectId + "/" + projectPacketId + "/" + projectSubitemId + "/" + specialtyCode + "/";
+        }
+
+        /// <summary>
+        /// NAS上的PDF目录：图纸目录下的PDF/
+        /// </summary>
+        public static string GetNasPdfFilePath(string projectId, string projectPacketId, string projectSubitemId, string specialtyCode)
+        {
+            return GetServerDwgFileUrl(projectId, projectPacketId, projectSubitemId, specialtyCode) + "PDF/";
+        }
+
+        /// <summary>
+        /// NAS上一个版本的文件名：图纸ID_版本_临时版本.dwg
+        /// </summary>
+        public static string GetServerDwgFileName(string dwgFileId, int ver, int tmpVer)
+        {
+            return dwgFileId + "_" + ver + "_" + tmpVer + ".dwg";
+        }
+
+        /// <summary>
+        /// 本地设计区目录：工作空间\项目\工程包\分项\专业\
+        /// </summary>
+        public static string GetLocalDwgFilePath(string projectId, string projectPacketId, string projectSubitemId, string specialtyCode)
+        {
+            return FileUtil.ToRealDirectory(ApplicationVariable.workSpace) + projectId + "\\" + projectPacketId + "\\" + projectSubitemId + "\\" + specialtyCode + "\\";
+        }
+
+        /// <summary>
+        /// 本地成品区目录：工作空间\项目\工程包\Finished\分项\专业\
+        /// </summary>
+        public static string GetLocalDwgFinishFilePath(string projectId, string projectPacketId, string projectSubitemId, string specialtyCode)
+        {
+            return FileUtil.ToRealDirectory(ApplicationVariable.workSpace) + projectId + "\\" + projectPacketId + "\\Finished\\" + projectSubitemId + "\\" + specialtyCode + "\\";
+        }
+
+        /// <summary>
+        /// 外部参照的相对路径：从主图的专业目录到同一工程包下的参照图
+        /// </summary>
+        public static string GetRelativeFile(string subitemId, string specialtyCode, string dwgFileName)
+        {
+            return "..\\..\\" + subitemId + "\\" + specialtyCode + "\\" + dwgFileName;
+        }
+
+        /// <summary>
         /// 取枚举的Description
         /// </summary>
         public static string GetEnumDescription(Enum value)

@@ -9,13 +9,13 @@ namespace StubServer
     public static class Program
     {
         /// <summary>
-        /// StubServer PORT [SEED] : serves until stdin closes or the process is stopped
+        /// StubServer PORT [SEED [NASFOLDER]] : serves until stdin closes or the process is stopped
         /// </summary>
         public static void Main(string[] args)
         {
             int port = int.Parse(args[0]);
             string seed = args.Length > 1 ? args[1] : Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "seed.json");
-            Server server = new Server(File.ReadAllText(seed));
+            Server server = new Server(File.ReadAllText(seed), args.Length > 2 ? args[2] : null);
             server.Start(port);
             Console.WriteLine("listening on 127.0.0.1:" + port);
             Thread.Sleep(Timeout.Infinite);

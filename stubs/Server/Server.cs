@@ -1,6 +1,7 @@
-// Stand-in for the collaboration web service and its sign-in service: an HttpListener on
-// 127.0.0.1 that keeps its records in memory, starting from a seed JSON file. Each route is
-// "<Class>/<method>" and takes the method's arguments as one JSON object.
+// Stand-in for the collaboration web service, its sign-in service and the NAS file service: an
+// HttpListener on 127.0.0.1 that keeps its records in memory, starting from a seed JSON file, and
+// the NAS files under a folder. Each route is "<Class>/<method>" (NAS: "webapi/...?api=<api>&method=
+// <method>", routed as "<api>/<method>") and takes the method's arguments as one JSON object.
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -22,10 +23,14 @@ namespace StubServer
         // records by collection name
         private readonly JObject db;
 
-        public Server(string seedJson)
+        public Server(string seedJson, string nasFolder = null)
         {
             db = JObject.Parse(seedJson);
+            this.nasFolder = nasFolder ?? Path.Combine(Path.GetTempPath(), "StubNas" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(this.nasFolder);
             AddServiceRoutes();
+            AddNasRoutes();
+            AddDesignAreaRoutes();
         }
 
         public void Start(int port)
@@ -64,7 +69,8 @@ namespace StubServer
             string token = request.Headers["Authorization"];
             Func<JObject, object> route;
             object result;
-            if (!routes.TryGetValue(request.Url.AbsolutePath.Trim('/'), out route))
+            string name = request.QueryString["api"] == null ? request.Url.AbsolutePath.Trim('/') : request.QueryString["api"] + "/" + request.QueryString["method"];
+            if (!routes.TryGetValue(name, out route))
                 result = Fail("404", "no such route");
             else if (token != null && !tokens.Contains(token))
                 result = Fail("401", "token invalid");

@@ -11,11 +11,13 @@ using StubServer;
 namespace EvbeLia.Tests
 {
     /// <summary>
-    /// Starts the service stand-in from its seed, points the settings at it and signs in.
+    /// Starts the service stand-in from its seed with a NAS folder, points the settings (NAS account
+    /// included) at it, signs in and sets a local workspace.
     /// </summary>
     public class ServiceFixture : IDisposable
     {
         public readonly Server Server;
+        public readonly string Folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
 
         public ServiceFixture()
         {
@@ -23,11 +25,15 @@ namespace EvbeLia.Tests
             probe.Start();
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
-            Server = new Server(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "seed.json")));
+            Server = new Server(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "seed.json")), Path.Combine(Folder, "nas"));
             Server.Start(port);
             string url = "http://127.0.0.1:" + port + "/";
             IniUtil.WriteValue(CommonConstant.COMMOM_SECTION, CommonConstant.SERVICE_URL_KEY, url, CommonUtil.GetConfigFile());
             IniUtil.WriteValue(CommonConstant.COMMOM_SECTION, CommonConstant.OAUTH_URL_KEY, url, CommonUtil.GetConfigFile());
+            IniUtil.WriteValue(CommonConstant.COMMOM_SECTION, CommonConstant.NAS_URL_KEY, url, CommonUtil.GetConfigFile());
+            IniUtil.WriteValue(CommonConstant.COMMOM_SECTION, CommonConstant.NAS_USER_KEY, "cdcnas", CommonUtil.GetConfigFile());
+            IniUtil.WriteValue(CommonConstant.COMMOM_SECTION, CommonConstant.NAS_PASSWORD_KEY, "nas2026", CommonUtil.GetConfigFile());
+            ApplicationVariable.workSpace = Path.Combine(Folder, "ws");
             Hashtable login = new LoginModel().loginVertify("zhangsan", "123456");
             ApplicationVariable.tokenInfo = (TokenInfo)login["tokeninfo"];
         }
@@ -40,6 +46,7 @@ namespace EvbeLia.Tests
         public void Dispose()
         {
             Server.Stop();
+            Directory.Delete(Folder, true);
         }
     }
 }
