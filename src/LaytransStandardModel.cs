@@ -379,9 +379,7 @@ namespace EvbeLia
                                     tempSwitchLineObj.layerName = layName;
                                     tempSwitchLineObj.referSpecialtyCode = getSPCodeBySPName(specialtyName, specialtyList);
                                     tempSwitchLineObj.referSpecialtyName = specialtyName;
-                                    // The temp-switch record takes its switch flag from the type
-                                    // column, and the formal record from the switch column.
-                                    tempSwitchLineObj.layerSwitch = formalSwitchType;
+                                    tempSwitchLineObj.layerSwitch = tempSwitchType;
                                     tempSwitchLineObj.layerSwitchType = 0;
                                     tempSwitchLineObj.layerSpecialtyCode = layerSpecialtyCode;
                                     tempSwitchLineObj.layerSpecialtyName = layerSpecialtyName;
@@ -390,7 +388,7 @@ namespace EvbeLia
                                     formalSwitchLineObj.layerName = layName;
                                     formalSwitchLineObj.referSpecialtyCode = getSPCodeBySPName(specialtyName, specialtyList);
                                     formalSwitchLineObj.referSpecialtyName = specialtyName;
-                                    formalSwitchLineObj.layerSwitch = tempSwitchType;
+                                    formalSwitchLineObj.layerSwitch = formalSwitchType;
                                     formalSwitchLineObj.layerSwitchType = 1;
                                     formalSwitchLineObj.layerSpecialtyCode = layerSpecialtyCode;
                                     formalSwitchLineObj.layerSpecialtyName = layerSpecialtyName;
