@@ -402,13 +402,12 @@ namespace EvbeLia
             {
                 if (mdrawFrameBlockAttDict.Keys.Contains(att) && mdrawFrameBlockAttDict[att] != null && mdrawFrameBlockAttDict[att] != string.Empty)
                 {
-                    counterSignDic.Add(att, mdrawFrameBlockAttDict[att]);
+                    counterSignDic.Add(att, string.Empty);
                 }
             }
             if (counterSignDic == null || counterSignDic.Count == 0) return;
 
-            foreach (KeyValuePair<string, string> kv in counterSignDic)
-                BlockTools.UpdateAttributesInBlock(blkRefId, counterSignDic);
+            BlockTools.UpdateAttributesInBlock(blkRefId, counterSignDic);
         }
 
         /// <summary>

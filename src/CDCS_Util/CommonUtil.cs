@@ -1,7 +1,10 @@
 using CDCS_Static;
 using System;
 using System.ComponentModel;
+using System.Drawing;
+using System.Drawing.Imaging;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 
 namespace CDCS_Util
@@ -62,6 +65,35 @@ namespace CDCS_Util
             FieldInfo field = value.GetType().GetField(value.ToString());
             DescriptionAttribute attr = field == null ? null : (DescriptionAttribute)Attribute.GetCustomAttribute(field, typeof(DescriptionAttribute));
             return attr == null ? value.ToString() : attr.Description;
+        }
+
+        /// <summary>
+        /// 任一字符串为null或""时返回true
+        /// </summary>
+        public static bool StringsIsNullOrEmpty(string[] strs)
+        {
+            return strs.Any(string.IsNullOrEmpty);
+        }
+
+        /// <summary>
+        /// 系统临时目录，末尾带分隔符
+        /// </summary>
+        public static string GetSystemTempFolder()
+        {
+            return FileUtil.ToRealDirectory(Path.GetTempPath());
+        }
+
+        /// <summary>
+        /// Base64字符串解码为图片，按给定格式保存
+        /// </summary>
+        public static void Base64StringToImage(string base64, string saveFile, ImageFormat format)
+        {
+            using (MemoryStream ms = new MemoryStream(Convert.FromBase64String(base64)))
+            using (Image image = Image.FromStream(ms))
+            using (FileStream fs = new FileStream(saveFile, FileMode.Create))
+            {
+                image.Save(fs, format);
+            }
         }
     }
 }

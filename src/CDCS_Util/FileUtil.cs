@@ -1,6 +1,7 @@
 using CDCS_Static;
 using System;
 using System.IO;
+using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -118,6 +119,28 @@ namespace CDCS_Util
         public static void DeleteFile(string file)
         {
             if (File.Exists(file)) File.Delete(file);
+        }
+
+        /// <summary>
+        /// 文件所在的目录
+        /// </summary>
+        public static string GetFilePath(string file)
+        {
+            return Path.GetDirectoryName(file);
+        }
+
+        /// <summary>
+        /// file相对于目录fromDir的路径，如"..\sigs\a.png"；两者没有共同的根时返回file
+        /// </summary>
+        public static string GetRelativePath(string fromDir, string file)
+        {
+            char[] separators = { '\\', '/' };
+            string[] from = fromDir.Split(separators, StringSplitOptions.RemoveEmptyEntries);
+            string[] to = file.Split(separators, StringSplitOptions.RemoveEmptyEntries);
+            int same = 0;
+            while (same < from.Length && same < to.Length - 1 && string.Equals(from[same], to[same], StringComparison.OrdinalIgnoreCase)) same++;
+            if (same == 0) return file;
+            return string.Join("\\", Enumerable.Repeat("..", from.Length - same).Concat(to.Skip(same)));
         }
     }
 }

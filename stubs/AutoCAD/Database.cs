@@ -41,11 +41,13 @@ namespace Autodesk.AutoCAD.DatabaseServices
         // the file's JSON form
         private class DwgFile
         {
-            public long BlockTable, LayerTable, LayoutDictionary;
+            public long BlockTable, LayerTable, LayoutDictionary, ImageDictionary;
             public List<DBObject> Objects;
         }
 
         private long blockTable, layerTable, layoutDictionary;
+        internal long imageDictionary;
+        internal string currentLayout = "Model";
 
         /// <summary>
         /// buildDefaultDrawing gives the block table with model and paper space, layer "0" and the
@@ -88,12 +90,13 @@ namespace Autodesk.AutoCAD.DatabaseServices
             blockTable = file.BlockTable;
             layerTable = file.LayerTable;
             layoutDictionary = file.LayoutDictionary;
+            imageDictionary = file.ImageDictionary;
             Filename = fileName;
         }
 
         public void SaveAs(string fileName, DwgVersion version)
         {
-            DwgFile file = new DwgFile { BlockTable = blockTable, LayerTable = layerTable, LayoutDictionary = layoutDictionary, Objects = objects.Values.ToList() };
+            DwgFile file = new DwgFile { BlockTable = blockTable, LayerTable = layerTable, LayoutDictionary = layoutDictionary, ImageDictionary = imageDictionary, Objects = objects.Values.ToList() };
             File.WriteAllText(fileName, JsonConvert.SerializeObject(file, jsonSettings));
             Filename = fileName;
         }
@@ -131,20 +134,27 @@ namespace Autodesk.AutoCAD.DatabaseServices
     public class TransactionManager
     {
         private readonly Database database;
+        // started and not yet ended, the last on top
+        internal readonly List<Transaction> open = new List<Transaction>();
 
         internal TransactionManager(Database database)
         {
             this.database = database;
         }
 
+        public Transaction TopTransaction => open.LastOrDefault();
+
         public Transaction StartTransaction()
         {
-            return new Transaction(database);
+            Transaction tr = new Transaction(database);
+            open.Add(tr);
+            return tr;
         }
     }
 
     /// <summary>
-    /// Objects are changed in place; Commit and Dispose keep them as they are.
+    /// Objects are changed in place; Commit and Dispose keep them as they are and end the
+    /// transaction.
     /// </summary>
     public class Transaction : IDisposable
     {
@@ -165,9 +175,15 @@ namespace Autodesk.AutoCAD.DatabaseServices
             if (add) database.Add(obj);
         }
 
-        public void Commit() { }
+        public void Commit()
+        {
+            database.TransactionManager.open.Remove(this);
+        }
 
-        public void Dispose() { }
+        public void Dispose()
+        {
+            database.TransactionManager.open.Remove(this);
+        }
     }
 
     public abstract class DBObject
@@ -367,5 +383,39 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public string LayoutName { get; set; }
         [JsonIgnore]
         public ObjectId BlockTableRecordId => new ObjectId(Database, BlockTableRecordHandle);
+    }
+
+    /// <summary>
+    /// The layouts of the active document's database.
+    /// </summary>
+    public class LayoutManager
+    {
+        private readonly Database database;
+
+        private LayoutManager(Database database)
+        {
+            this.database = database;
+        }
+
+        public static LayoutManager Current => new LayoutManager(ApplicationServices.Application.DocumentManager.MdiActiveDocument.Database);
+
+        public string CurrentLayout
+        {
+            get { return database.currentLayout; }
+            set
+            {
+                if (!GetLayoutId(value).IsValid) throw new Runtime.Exception("eKeyNotFound");
+                database.currentLayout = value;
+            }
+        }
+
+        /// <summary>
+        /// a null id if there is no such layout
+        /// </summary>
+        public ObjectId GetLayoutId(string name)
+        {
+            DBDictionary layouts = (DBDictionary)database.LayoutDictionaryId.GetObject(OpenMode.ForRead);
+            return layouts.Contains(name) ? layouts.GetAt(name) : default(ObjectId);
+        }
     }
 }

@@ -29,6 +29,33 @@ namespace Autodesk.AutoCAD.Geometry
         public double Y { get; }
         public double Z { get; }
     }
+    public struct Vector3d
+    {
+        public Vector3d(double x, double y, double z)
+        {
+            X = x;
+            Y = y;
+            Z = z;
+        }
+
+        public double X { get; }
+        public double Y { get; }
+        public double Z { get; }
+    }
+
+    public struct CoordinateSystem3d
+    {
+        public CoordinateSystem3d(Point3d origin, Vector3d xAxis, Vector3d yAxis)
+        {
+            Origin = origin;
+            Xaxis = xAxis;
+            Yaxis = yAxis;
+        }
+
+        public Point3d Origin { get; }
+        public Vector3d Xaxis { get; }
+        public Vector3d Yaxis { get; }
+    }
 }
 
 namespace Autodesk.AutoCAD.Runtime

@@ -28,6 +28,7 @@ namespace StubServer
             AddServiceRoutes();
             AddFrameRoutes();
             AddLayerRoutes();
+            AddSignatureRoutes();
         }
 
         public void Start(int port)

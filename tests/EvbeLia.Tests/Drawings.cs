@@ -14,6 +14,7 @@ namespace EvbeLia.Tests
             public string Name;
             public string Layout = "Model";
             public Point3d Position;
+            public Scale3d Scale = new Scale3d(1, 1, 1);
             public Dictionary<string, string> Attributes = new Dictionary<string, string>();
         }
 
@@ -29,7 +30,7 @@ namespace EvbeLia.Tests
                     if (!bt.Has(frame.Name)) bt.Add(new BlockTableRecord { Name = frame.Name });
                     Layout ly = (Layout)tr.GetObject(layouts.GetAt(frame.Layout), OpenMode.ForRead);
                     BlockTableRecord space = (BlockTableRecord)tr.GetObject(ly.BlockTableRecordId, OpenMode.ForWrite);
-                    BlockReference br = new BlockReference(frame.Position, bt[frame.Name]);
+                    BlockReference br = new BlockReference(frame.Position, bt[frame.Name]) { ScaleFactors = frame.Scale };
                     space.AppendEntity(br);
                     foreach (KeyValuePair<string, string> att in frame.Attributes)
                     {
