@@ -37,6 +37,7 @@ namespace StubServer
             AddProjectRoutes();
             AddNasRoutes();
             AddDesignAreaRoutes();
+            AddSignatureRoutes();
         }
 
         public void Start(int port)
