@@ -111,10 +111,13 @@ namespace Autodesk.AutoCAD.DatabaseServices
             return AddXref(fileName, blockName, true);
         }
 
-        // an external reference is a block table record that names its file
+        // an external reference is a block table record that names its file, a relative path being
+        // taken from the drawing's folder
         private ObjectId AddXref(string fileName, string blockName, bool overlay)
         {
-            if (!File.Exists(fileName)) throw new Runtime.Exception("eFileNotFound");
+            string path = fileName.Replace('\\', '/');
+            if (!Path.IsPathRooted(path)) path = Path.Combine(Path.GetDirectoryName(Filename.Replace('\\', '/')), path);
+            if (!File.Exists(path)) throw new Runtime.Exception("eFileNotFound");
             BlockTable bt = (BlockTable)BlockTableId.GetObject(OpenMode.ForWrite);
             return bt.Add(new BlockTableRecord { Name = blockName, PathName = fileName, IsFromExternalReference = true, IsFromOverlayReference = overlay });
         }
