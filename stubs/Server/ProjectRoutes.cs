@@ -180,7 +180,14 @@ namespace StubServer
             #region drawing lists
             routes["ProjectAPI/getMyDwgList"] = req => List(SubitemDwgs(req).Where(f => (string)f["designerUserId"] == requestUser));
             routes["ProjectAPI/getSubitemDwgList"] = req => List(SubitemDwgs(req));
-            routes["ProjectAPI/GetLatestDwgFileInfoByFileId"] = req => List(Dwgs(req, "projectId").Where(f => In(f["dwgFileId"], req["dwgFileIds"])));
+            // md5History: the md5 of each stored version, the newest first
+            routes["ProjectAPI/GetLatestDwgFileInfoByFileId"] = req => List(Dwgs(req, "projectId").Where(f => In(f["dwgFileId"], req["dwgFileIds"])).Select(f =>
+            {
+                JObject latest = (JObject)f.DeepClone();
+                latest["md5History"] = new JArray(Find("dwgFileVersions", f, "projectId", "dwgFileId").Where(v => v["md5"] != null && v["md5"].Type != JTokenType.Null)
+                    .OrderByDescending(v => (int)v["currentVersion"]).ThenByDescending(v => (int)v["temVersion"]).Select(v => v["md5"]));
+                return latest;
+            }));
             routes["ProjectAPI/GetSubitemFileDrawCodeOfDesignArea"] = req =>
                 List(Dwgs(req, "projectId", "specialtyCode").Where(f => Same(f["projectSubitemId"], req["subitemId"])));
             routes["ProjectAPI/GetFileIDByFileName"] = req =>
