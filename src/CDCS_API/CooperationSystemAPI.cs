@@ -1,7 +1,5 @@
 using CDCD_JasonSerielData;
 using CDCS_Static;
-using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace CDCS_API

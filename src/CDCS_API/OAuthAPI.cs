@@ -1,8 +1,4 @@
-using CDCD_JasonSerielData;
 using CDCS_Static;
-using System;
-using System.Collections;
-using System.Collections.Generic;
 
 namespace CDCS_API
 {
