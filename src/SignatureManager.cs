@@ -407,7 +407,8 @@ namespace EvbeLia
             }
             if (counterSignDic == null || counterSignDic.Count == 0) return;
 
-            BlockTools.UpdateAttributesInBlock(blkRefId, counterSignDic);
+            foreach (KeyValuePair<string, string> kv in counterSignDic)
+                BlockTools.UpdateAttributesInBlock(blkRefId, counterSignDic);
         }
 
         /// <summary>
