@@ -262,9 +262,7 @@ namespace EvbeLia
 			foreach (DrawFrameAttributeInfo item in attributeList)
 			{
 				string blockname = CommonUtil.objToStr(item.blockName);
-				// This reads blockName directly, so a null name throws here even though blockname
-				// was normalised above.
-				if (item.blockName.StartsWith(CommonConstant.DRAW_FORMALVIEW_KEY))
+				if (blockname.StartsWith(CommonConstant.DRAW_FORMALVIEW_KEY))
 				{
 					item.drawFrameType = 0;
 				}

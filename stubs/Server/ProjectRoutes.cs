@@ -280,7 +280,8 @@ namespace StubServer
                 Records("pdfFiles").Add(new JObject
                 {
                     ["pdfFileId"] = NewId("pdf"), ["projectId"] = file["projectId"], ["projectSubitemId"] = file["projectSubitemId"], ["dwgFileId"] = file["dwgFileId"],
-                    ["dwgFileDetailId"] = dwgFileDetailId, ["pdfType"] = pdfType, ["fileName"] = pdf["fileName"], ["pdfFileUrl"] = pdf["pdfFileUrl"]
+                    ["dwgFileDetailId"] = dwgFileDetailId, ["pdfType"] = pdfType, ["fileName"] = pdf["fileName"], ["pdfFileUrl"] = pdf["pdfFileUrl"],
+                    ["drawMd5code"] = pdf["drawMd5code"]
                 });
         }
 
