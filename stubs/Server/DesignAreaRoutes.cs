@@ -19,9 +19,9 @@ namespace StubServer
             routes["ProjectAPI/getProjectSpecialtyByProjectId"] = req => List(Find("specialties", req, "projectId"));
             routes["ProjectAPI/getProjectSubitemFileList"] = req => List(SubitemFiles(req));
             routes["ProjectAPI/getProjectSubitemFileListNew"] = req => List(SubitemFiles(req).Where(f => Same(f["designerUserId"], req["userId"])));
-            routes["ProjectAPI/getNewestDWGFileByFileIds"] = req => List(Dwgs(req, "projectId").Where(f => Strings(req["dwgFileIDs"]).Contains((string)f["dwgFileId"])));
+            routes["ProjectAPI/getNewestDWGFileByFileIds"] = req => List(Dwgs(req, "projectId").Where(f => In(f["dwgFileId"], req["dwgFileIDs"])));
             routes["ProjectAPI/getFileListOfDesignArea"] = req => List(Dwgs(req, "projectId", "projectPacketId").Where(f => Int(f["finishedFlag"]) == 0));
-            routes["CooperationSystemAPI/getTemplateListByCodes"] = req => List(Records("templates").Where(t => Strings(req["spCodes"]).Contains((string)t["specialtyCode"])));
+            routes["CooperationSystemAPI/getTemplateListByCodes"] = req => List(Records("templates").Where(t => In(t["specialtyCode"], req["spCodes"])));
             routes["ProjectAPI/createDwgFile"] = req =>
             {
                 JObject param = (JObject)req["createDwgParamData"];
@@ -77,7 +77,7 @@ namespace StubServer
         // partsFlag 0 takes all parts, designOrFinishedFlag 0 the design area, 1 the finished one
         private IEnumerable<JObject> SubitemFiles(JObject req)
         {
-            List<string> all = Strings(req["specialtyAllCodes"]), provide = Strings(req["specialtyProvideCodes"]);
+            List<string> all = Ids(req["specialtyAllCodes"]), provide = Ids(req["specialtyProvideCodes"]);
             int parts = Int(req["partsFlag"]);
             return Dwgs(req, "projectSubitemId").Where(f => (all.Contains((string)f["specialtyCode"])
                 || provide.Contains((string)f["specialtyCode"]) && Int(f["provideFlag"]) == 1)
@@ -88,11 +88,6 @@ namespace StubServer
         {
             string[] keys = { "projectId", "dwgFileId", "dwgFileDetailId", "dwgFileName", "currentVersion", "temVersion", "md5" };
             return new JObject(keys.Select(k => new JProperty(k, file[k])));
-        }
-
-        private static List<string> Strings(JToken list)
-        {
-            return (list as JArray ?? new JArray()).Select(s => (string)s).ToList();
         }
 
         private static int Int(JToken value)
