@@ -7,7 +7,7 @@ using System.ComponentModel;
 namespace EvbeLia
 {
     /// <summary>
-    /// Values run 0 to 6 in declaration order, so the explicit 6 on kUnknownError matches its
+    /// Values run 0 to 7 in declaration order, so the explicit 7 on kUnknownError matches its
     /// position. Inserting a member before it would give two members the same value.
     /// </summary>
     public enum ELoginFlag
@@ -27,6 +27,6 @@ namespace EvbeLia
         [Description("获取用户详细信息失败")]
         kUserDetailFailed,        //获取用户详细信息
         [Description("其他未知错误")]
-        kUnknownError = 6,        //其他未知错误
+        kUnknownError = 7,        //其他未知错误
     }
 }

@@ -65,9 +65,7 @@ namespace EvbeLia
             set
             {
                 importDrawType = value;
-                // The notification uses the name "PartDrawFlag", not the property name, so
-                // bindings must listen for that string.
-                OnChanged("PartDrawFlag");
+                OnChanged("ImportDrawType");
             }
         }
 

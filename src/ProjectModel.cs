@@ -442,7 +442,7 @@ namespace EvbeLia
             if (resultData != null && !resultData.Equals(""))
             {
                 CommonRequestData resObj = JsonConvert.DeserializeObject<CommonRequestData>(resultData);
-                if (!resObj.code.Equals(CommonConstant.REQ_STATUS_CODE_OK))
+                if (resObj.code.Equals(CommonConstant.REQ_STATUS_CODE_OK))
                 {
                     result = true;
                 }
@@ -462,7 +462,7 @@ namespace EvbeLia
             if (resultData != null && !resultData.Equals(""))
             {
                 CommonRequestData resObj = JsonConvert.DeserializeObject<CommonRequestData>(resultData);
-                if (!resObj.code.Equals(CommonConstant.REQ_STATUS_CODE_OK))
+                if (resObj.code.Equals(CommonConstant.REQ_STATUS_CODE_OK))
                 {
                     result = true;
                 }

@@ -20,11 +20,6 @@ namespace EvbeLia
         private Acdb.ObjectId blkRefId;// 当前图框块的objectid
         private Dictionary<string, string> mdrawFrameBlockAttDict; //块内属性值
         private string specailCode;
-        /// <summary>
-        /// Captured once when the type is first used; later token changes are not seen by methods
-        /// using this field, while others read the current token directly.
-        /// </summary>
-        private static string token = ApplicationVariable.tokenInfo.access_token;
         #endregion
         #region 公共变量
         /// <summary>
@@ -205,7 +200,7 @@ namespace EvbeLia
             // insert step skips this user.
             if (File.Exists(saveFileName)) File.Delete(saveFileName);
             string base64Str = null;
-            string resultStr = SystemManageAPI.GetSignPictureFromServerByUserName(userName, token);
+            string resultStr = SystemManageAPI.GetSignPictureFromServerByUserName(userName, ApplicationVariable.tokenInfo.access_token);
             SignaturePictureRequestData result = JsonConvert.DeserializeObject<SignaturePictureRequestData>(resultStr);
             if (result.code == CommonConstant.REQ_STATUS_CODE_OK)
             {
@@ -354,7 +349,7 @@ namespace EvbeLia
             //插入注册师印章
             AcGe.Point3d ptInsert = new AcGe.Point3d(mSignInfo.registrarSealStartX + 8, mSignInfo.registrarSealStartY, 0);
 
-            InsertSigIntoLayout(ptInsert, filePath, mDatabase, "Registrar", mSignInfo, InsertSignatureType.kRegistrarSeal, ly);
+            InsertSigIntoLayout(ptInsert, filePath, mDatabase, "Registrar" + registrarName, mSignInfo, InsertSignatureType.kRegistrarSeal, ly);
         }
 
         /// <summary>

@@ -582,9 +582,9 @@ namespace EvbeLia
         /// <param name="refInfoList"></param>
         private void TestDrawListWithCheckValue(List<CheckData> drawList, List<StandardCheckConfigsData> checkValueList, Dictionary<string, List<DrawFrameAttrDataForDwgFile>> drawFileBaseInfoList, List<RefMainDrawData> refInfoList)
         {
-            // Run order per drawing: failed download gives an error; an unknown local edit whose
-            // MD5 does not match the reference record gives an error and is skipped; everything
-            // else goes through the full title-block checks.
+            // Run order per drawing: failed download gives an error; non-main pieces are skipped;
+            // an unknown local edit whose MD5 does not match the reference record gives an error
+            // and is skipped; everything else goes through the full title-block checks.
             foreach (CheckData dwgInfo in drawList)
             {
                 if (dwgInfo.bDownloadSuceess == false)
@@ -593,6 +593,7 @@ namespace EvbeLia
 
                     continue;
                 }
+                if (dwgInfo.partsFlag == 1) continue;//检查分片过程，是否为非主片，如果是则跳过
                 // localFileIsLast is set only when the local hash matches nothing in the server
                 // history. The file is then accepted only if its MD5 equals the cached reference
                 // record.

@@ -55,7 +55,7 @@ namespace CDCD_JasonSerielData
         public int index { get; set; }
         public bool bDownloadSuceess { get; set; } = true;
         public bool localFileIsLast { get; set; }
-        public bool bNeedStandardCheck { get; set; }
+        public bool bNeedStandardCheck { get; set; } = true;
         public List<DrawFrameAttributeInfo> drawFrameAttributeInfoList { get; set; } = new List<DrawFrameAttributeInfo>();
 
         /// <summary>

@@ -24,7 +24,7 @@ namespace EvbeLia.Tests
             model.PropertyChanged += (s, e) => changed.Add(e.PropertyName + ":" + model.IsOK + ":" + model.ErrInfo);
             model.ImportDrawType = ImportDrawType.Part;
             model.SetErrInfo("重名");
-            Assert.Equal(new[] { "PartDrawFlag::", "IsOK:False:", "ErrInfo:False:重名" }, changed.ToArray());
+            Assert.Equal(new[] { "ImportDrawType::", "IsOK:False:", "ErrInfo:False:重名" }, changed.ToArray());
         }
 
         [Fact]

@@ -99,7 +99,8 @@ namespace EvbeLia.Tests
             Assert.Contains("校对", model.getSignatureFieldList().data.LIST);
             List<SignatureFileResultData> toSign = model.getProjectSignatureFileList("s1", "JG").data.LIST;
             Assert.Equal(new[] { "d7" }, Ids(toSign, f => f.dwgFileDetailId));
-            model.SignatureCheck(toSign, token);
+            Assert.False(model.SignatureCheck(new List<SignatureFileResultData> { new SignatureFileResultData { dwgFileDetailId = "nope" } }, token));
+            Assert.True(model.SignatureCheck(toSign, token));
             Assert.Empty(model.getProjectSignatureFileList("s1", "JG").data.LIST);
         }
 
@@ -148,7 +149,8 @@ namespace EvbeLia.Tests
         [Fact]
         public void ExternalReferences()
         {
-            model.CreateDwgFileExternalReferenceRelation(new RefMainDrawData { dwgFileId = "f4", md5 = "m4" }, "d5", "p1", token);
+            Assert.True(model.CreateDwgFileExternalReferenceRelation(new RefMainDrawData { dwgFileId = "f4", md5 = "m4" }, "d5", "p1", token));
+            Assert.False(model.CreateDwgFileExternalReferenceRelation(new RefMainDrawData { dwgFileId = "nope" }, "d5", "p1", token));
             Assert.Equal(new[] { "f1:m1", "f4:m4" }, Ids(model.GetRefRelationList("p1", new List<string> { "d5" }, token), r => r.dwgFileId + ":" + r.md5));
             Assert.Equal(new[] { "d3", "d7" }, Ids(model.GetRefDetailInfo("p1", "d5", token), r => r.dwgFileDetailId));
 

@@ -8,6 +8,7 @@ using Autodesk.AutoCAD.Geometry;
 using CDCD_JasonSerielData;
 using CDCS_Static;
 using EvbeLia;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace EvbeLia.Tests
@@ -20,6 +21,10 @@ namespace EvbeLia.Tests
 
         public SignatureFactoryTests(ServiceFixture service)
         {
+            // 赵六 is also an architect, so one drawing can hold two registrars' seals
+            JObject seal = (JObject)service.Server.Records("seals")[1].DeepClone();
+            seal["specialtyCode"] = "JZ";
+            service.Server.Records("seals").Add(seal);
             download = root + "\\p1\\s1\\JG\\";
             Directory.CreateDirectory(download.Replace('\\', '/'));
         }
@@ -79,7 +84,7 @@ namespace EvbeLia.Tests
             structure.Position = new Point3d(1000, 2000, 0);
             structure.Scale = new Scale3d(2, 2, 1);
             Drawings.Save(download + "结构.dwg", structure, new Drawings.Frame { Name = "正式图文本", Attributes = { { "结构", "张三" } } });
-            Drawings.Save(download + "建筑.dwg", Frame("建筑", "布局1", "设计", "张三", "注册建筑师", "钱七"));
+            Drawings.Save(download + "建筑.dwg", Frame("建筑", "布局1", "设计", "张三", "注册建筑师", "钱七"), Frame("建筑", "Model", "注册建筑师", "赵六"));
             Drawings.Save(download + "给排水.dwg", Frame("给排水", "Model", "设计", "李四", "注册建筑师", "钱七"));
 
             List<DwgFileLog> logs = new SignatureFactory(download, new List<CommonFileNodeForBathOperateNode> { Node("结构.dwg", "JG"), Node("建筑.dwg", "JZ"), Node("给排水.dwg", "JPS") }).DoSign();
@@ -99,7 +104,7 @@ namespace EvbeLia.Tests
             Assert.Equal(new[] { "", "", "李四" }, new[] { attributes["建筑"], attributes["结构"], attributes["设计"] });
 
             images = Images("建筑.dwg", out attributes);
-            Assert.Empty(images["Model"]);
+            Assert.Equal(new[] { "赵六", "Registrar赵六", "plotSeal" }, images["Model"].Select(Picture).ToArray());
             Assert.Equal(new[] { "张三", "钱七", "Registrar钱七", "plotSeal" }, images["布局1"].Select(Picture).ToArray());
             Assert.Equal(new[] { "李四", "钱七", "plotSeal" }, Images("给排水.dwg", out attributes)["Model"].Select(Picture).ToArray());
             Assert.True(File.Exists(root + "\\p1\\sigs\\Registrar钱七.png"));

@@ -59,14 +59,17 @@ namespace EvbeLia.Tests
             SaveDrawing(CommonUtil.GetLocalDwgFilePath("p1", "pk1", "s1", "JG") + "基础平面.dwg", TitleBlock("GS-01"));
             AddVersion("f4", 1, 0, "other");
             AddVersion("f5", 1, 0, SaveDrawing(jz + "作废平面.dwg", TitleBlock("JS-01")));
+            // f3 is a part drawing, skipped by the check though its local copy is unknown
+            SaveDrawing(jz + "墙身大样.dwg", TitleBlock("JS-03"));
 
             StandardCheckModel model = new StandardCheckModel();
             List<CheckData> checkList = new List<CheckData>();
-            model.InitDataList(checkList, model.GetLatestDwgFileInfoByFileId("p1", "f1,f2,f4,f5"));
+            model.InitDataList(checkList, model.GetLatestDwgFileInfoByFileId("p1", "f1,f2,f3,f4,f5"));
             List<CheckData> needDown = new List<CheckData>();
             model.GetNeedDownList(checkList, needDown);
             Assert.Equal(new[] { "f1", "f2" }, needDown.Select(d => d.dwgFileId).ToArray());
-            Assert.Equal(new[] { "f4" }, checkList.Where(d => d.localFileIsLast).Select(d => d.dwgFileId).ToArray());
+            Assert.All(needDown, d => Assert.True(d.bNeedStandardCheck));
+            Assert.Equal(new[] { "f3", "f4" }, checkList.Where(d => d.localFileIsLast).Select(d => d.dwgFileId).ToArray());
             model.DownLoadDrawFiles(needDown);
             Assert.Equal(new[] { true, false }, needDown.Select(d => d.bDownloadSuceess).ToArray());
             model.ReadDwgAttrList(checkList);
@@ -75,9 +78,9 @@ namespace EvbeLia.Tests
             model.MarkDrawsFlagandSetMessage(checkList, rows);
             model.SetDrawSize(model.GetDrawFrameList(), rows);
 
-            // f1, f2, f4, f5: a drawing row each, then one row for each frame read; f4's frame is not checked
-            Assert.Equal(new[] { 0, 1, 0, 0, 1, 0, 1 }, rows.Select(r => r.NodeFlag).ToArray());
-            Assert.Equal(new[] { 2, 2, 2, 2, 0, 2, 2 }, rows.Select(r => r.ImageType).ToArray());
+            // f1 to f5: a drawing row each, then one row for each frame read; f3 and f4's frames are not checked
+            Assert.Equal(new[] { 0, 1, 0, 0, 0, 1, 0, 1 }, rows.Select(r => r.NodeFlag).ToArray());
+            Assert.Equal(new[] { 2, 2, 2, 0, 2, 0, 2, 2 }, rows.Select(r => r.ImageType).ToArray());
             Assert.Equal(CommonUtil.GetImagePath(CommonConstant.IMAGE_NAME_REF_ERROR), rows[0].imageIndex);
             Assert.True(File.Exists(rows[0].imageIndex));
             DrawFrameCheckResultInfo f1Frame = rows[1];
@@ -88,9 +91,10 @@ namespace EvbeLia.Tests
             }
             Assert.DoesNotContain(MessageConstant.MESSAGE_E_244, f1Frame.checkInfo);
             Assert.Equal(MessageConstant.MESSAGE_E_218, rows[2].checkInfo);
-            Assert.Equal(MessageConstant.MESSAGE_I_235, rows[3].checkInfo);
-            Assert.StartsWith("图号重复:", rows[6].checkInfo);
-            Assert.Contains("一层平面.dwg模型空间图号", rows[6].checkInfo);
+            Assert.Equal("", rows[3].checkInfo);
+            Assert.Equal(MessageConstant.MESSAGE_I_235, rows[4].checkInfo);
+            Assert.StartsWith("图号重复:", rows[7].checkInfo);
+            Assert.Contains("一层平面.dwg模型空间图号", rows[7].checkInfo);
         }
     }
 }
