@@ -337,6 +337,10 @@ namespace EvbeLia
 								item.pdfFileUrl = newpdfurl.Substring(24);
 								okCreateDdfDataList.Add(item);
 							}
+							else
+							{
+								errorInfo = MessageConstant.MESSAGE_I_005;
+							}
 							// The local PDF is deleted whether or not the upload succeeded.
 							FileUtil.DeleteFile(item.localFile);
 						}

@@ -239,10 +239,10 @@ namespace EvbeLia
                 string serverFilePath = CommonUtil.ToRealURL(serverpath) + serverfilename;
                 string insertUploadFileInfoResult = ProjectAPI.insertUploadFileInfo(designAreaFile.projectId, designAreaFile.dwgFileDetailId, theSetFlg, serverFilePath, lastUpdateTime, memo, dwgFinishedFlag, token,refInfo,md5, standardCheck, signatureList,designAreaFile.dwgFileName);
 
-                // This result is deserialized without a null or empty check, unlike the other API
-                // responses in this class.
-                InsertUploadInfoRequestData insertUploadInfoRequestData = JsonConvert.DeserializeObject<InsertUploadInfoRequestData>(insertUploadFileInfoResult);
-                if (insertUploadInfoRequestData.code.Equals(CommonConstant.REQ_STATUS_CODE_OK))
+                // A missing or empty reply parses as null and is handled as a refusal, so the
+                // stored copy is deleted again.
+                InsertUploadInfoRequestData insertUploadInfoRequestData = JsonConvert.DeserializeObject<InsertUploadInfoRequestData>(insertUploadFileInfoResult ?? "");
+                if (insertUploadInfoRequestData != null && insertUploadInfoRequestData.code.Equals(CommonConstant.REQ_STATUS_CODE_OK))
                 {
 
                     // 如果是覆盖模式，删除老版本的
@@ -251,7 +251,7 @@ namespace EvbeLia
                         // Old versions are removed only after the new record has been accepted, so
                         // a failed insert never loses the previous drawing.
                         string deletePhysicallyResult = ProjectAPI.deleteDWGFilePhysically(designAreaFile.projectId, designAreaFile.dwgFileId, currentVersion, token);
-                        if (deletePhysicallyResult != null)
+                        if (deletePhysicallyResult != null && !deletePhysicallyResult.Equals(""))
                         {
                             DeletePhysicallyRequestData deltePhRequestData = JsonConvert.DeserializeObject<DeletePhysicallyRequestData>(deletePhysicallyResult);
                             if (deltePhRequestData.code.Equals(CommonConstant.REQ_STATUS_CODE_OK))

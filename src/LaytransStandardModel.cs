@@ -208,7 +208,7 @@ namespace EvbeLia
                     + "Data Source=" + excelFile + ";"
                     + CommonConstant.EXCEL_CONNECT_PROPERTIES;
 
-                OleDbConnection myConn = new OleDbConnection(strCon);
+                using OleDbConnection myConn = new OleDbConnection(strCon);
                 myConn.Open();
                 // The restriction limits the schema to real tables; column 2 of each row is the
                 // table name compared with sheetName.

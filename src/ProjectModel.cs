@@ -485,9 +485,9 @@ namespace EvbeLia
             List<FinishedDwgFileData> finishedFileList = null;
 
             string result = ProjectAPI.GetFinishedFileList(projectSubitemId, specialtyAllCodes, partsFlag, token);
-            // The reply is parsed before the emptiness check below, so the check does not guard
-            // this call.
-            FinishedFileListRequestData requestData = JsonConvert.DeserializeObject<FinishedFileListRequestData>(result);
+            // The reply is parsed before the emptiness check below; a missing reply parses as
+            // empty text, which gives null.
+            FinishedFileListRequestData requestData = JsonConvert.DeserializeObject<FinishedFileListRequestData>(result ?? "");
             if (result != null && !result.Equals(""))
             {
                 if (requestData.code.Equals(CommonConstant.REQ_STATUS_CODE_OK))
@@ -515,7 +515,7 @@ namespace EvbeLia
             string result = ProjectAPI.getFileListOfFininshed(projectId, projectPacketId, token);
             // Same flow as GetFinishedFileList: parse first, then the checks, and a missing data
             // object gives null.
-            FinishedFileListRequestData requestData = JsonConvert.DeserializeObject<FinishedFileListRequestData>(result);
+            FinishedFileListRequestData requestData = JsonConvert.DeserializeObject<FinishedFileListRequestData>(result ?? "");
             if (result != null && !result.Equals(""))
             {
                 if (requestData.code.Equals(CommonConstant.REQ_STATUS_CODE_OK))
@@ -542,7 +542,7 @@ namespace EvbeLia
 
             string result = ProjectAPI.GetRefDetailInfo(projectId, dwgFileDetailId, token);//json
             // Parsed before the emptiness check, as in the two finished-file queries above.
-            DwgRefDetailInfoRequestData requestData = JsonConvert.DeserializeObject<DwgRefDetailInfoRequestData>(result);
+            DwgRefDetailInfoRequestData requestData = JsonConvert.DeserializeObject<DwgRefDetailInfoRequestData>(result ?? "");
 
             if (result != null && !result.Equals(""))
             {
@@ -1047,7 +1047,7 @@ namespace EvbeLia
             // Static and token-bound to the global session, so it can be called without a
             // ProjectModel instance.
             string result = CDCS_API.ProjectAPI.GetIsAllowedPlotDwgToPdfArea(plotInfo, ApplicationVariable.tokenInfo.access_token);
-            if (result != null)
+            if (result != null && !result.Equals(""))
             {
                 IsDwgAllowedToPdfAreaReqResult resultData = JsonConvert.DeserializeObject<IsDwgAllowedToPdfAreaReqResult>(result);
                 // == on strings compares values, so this matches the Equals calls used elsewhere.
@@ -1070,7 +1070,7 @@ namespace EvbeLia
             // True only when a reply arrives and its code is OK; otherwise the insert is reported
             // as failed.
             string result = CDCS_API.ProjectAPI.InsertToDbAfterPlotedToPdfAaea(data, ApplicationVariable.tokenInfo.access_token);
-            if (result != null)
+            if (result != null && !result.Equals(""))
             {
                 DwgPlotToPDFAreaReqResult resultData = JsonConvert.DeserializeObject<DwgPlotToPDFAreaReqResult>(result);
                 if (resultData.code == CommonConstant.REQ_STATUS_CODE_OK)

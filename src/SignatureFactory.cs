@@ -97,6 +97,8 @@ namespace EvbeLia
                 catch (System.Exception e)
                 {
                     logs.Add(new DwgFileLog(dwg.dwgFileName, false, e.Message));
+                    // A drawing opened above is closed unchanged, so the file is not left locked.
+                    CADUtil.CloseFileWithSaveFlag(BindDownloadedPath + dwg.dwgFileName, false);
                 }
                 finally
                 {

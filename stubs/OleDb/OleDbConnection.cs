@@ -8,7 +8,7 @@ using System.Text.RegularExpressions;
 
 namespace System.Data.OleDb
 {
-    internal class OleDbConnection
+    internal class OleDbConnection : IDisposable
     {
         private readonly string connectionString;
         private DataSet workbook;
@@ -26,6 +26,11 @@ namespace System.Data.OleDb
         public void Close()
         {
             workbook = null;
+        }
+
+        public void Dispose()
+        {
+            Close();
         }
 
         /// <summary>

@@ -46,10 +46,18 @@ namespace EvbeLia.Tests
             Directory.CreateDirectory(folder.Replace('\\', '/'));
             Drawings.Save(folder + "一层平面.dwg", new Drawings.Frame { Name = "正式图-A1", Position = new Point3d(100, 100, 0) }, new Drawings.Frame { Name = "C-A3", Layout = "布局1" });
             Drawings.Save(folder + "二层平面.dwg", new Drawings.Frame { Name = "C-A3", Scale = new Scale3d(50, 50, 1) });
+            // 结构专业的PDF目录在NAS上是个文件，上传都失败
+            string jgFolder = CommonUtil.GetLocalDwgFilePath("p1", "pk1", "s1", "JG"), nasPdf = service.Server.NasFile("/p1/pk1/s1/JG/PDF");
+            Directory.CreateDirectory(jgFolder.Replace('\\', '/'));
+            Drawings.Save(jgFolder + "基础平面.dwg", new Drawings.Frame { Name = "C-A3" });
+            Directory.CreateDirectory(Path.GetDirectoryName(nasPdf));
+            File.WriteAllText(nasPdf, "");
+            DesignFileListResultData f4 = Design("f4", "d7", "基础平面.dwg");
+            f4.specialtyCode = "JG";
             ApplicationVariable.createPDFInfo = new CreatePDFInfo
             {
                 type = 1, projectId = "p1", projectPacketId = "pk1", projectSubitemId = "s1", ctbFilename = "monochrome.ctb",
-                designFileList = new List<DesignFileListResultData> { Design("f1", "d3", "一层平面.dwg"), Design("f2", "d5", "二层平面.dwg"), Design("f5", "d8", "作废平面.dwg") }
+                designFileList = new List<DesignFileListResultData> { Design("f1", "d3", "一层平面.dwg"), Design("f2", "d5", "二层平面.dwg"), Design("f5", "d8", "作废平面.dwg"), f4 }
             };
             bool bNeedShowInfo = false;
             List<NameandError> resultInfoList = new List<NameandError>();
@@ -57,7 +65,8 @@ namespace EvbeLia.Tests
             CreatePDFModel.CreatePdfFile(ref bNeedShowInfo, resultInfoList);
 
             Assert.True(bNeedShowInfo);
-            Assert.Equal(new[] { "作废平面.dwg:" + MessageConstant.MESSAGE_I_243 }, resultInfoList.Select(r => r.fileName + ":" + r.errorInfo));
+            Assert.Equal(new[] { "作废平面.dwg:" + MessageConstant.MESSAGE_I_243, "基础平面.dwg:" + MessageConstant.MESSAGE_I_005 }, resultInfoList.Select(r => r.fileName + ":" + r.errorInfo));
+            Assert.Empty(Pdfs("f4"));
             Assert.Empty(Application.DocumentManager);
             Assert.Equal(new[] { "d3", "d3" }, Pdfs("f1").Select(p => (string)p["dwgFileDetailId"]));
             Assert.Equal(new[] { "d5" }, Pdfs("f2").Select(p => (string)p["dwgFileDetailId"]));

@@ -85,6 +85,10 @@ namespace EvbeLia.Tests
             Assert.Equal(MessageConstant.MESSAGE_I_005, model.uploadDesignFile(file, 1, DateTime.Now, url, "f2_1_1.dwg", false, true, "", service.Token, null));
             Assert.True(Directory.Exists(service.Folder + "/nas/p1/pk1/s1/JG"));
             Assert.False(File.Exists(service.Folder + "/nas/p1/pk1/s1/JG/f2_1_1.dwg"));
+
+            file.dwgFileDetailId = "d7";
+            service.WithoutService(() => Assert.Equal(MessageConstant.MESSAGE_I_005, model.uploadDesignFile(file, 1, DateTime.Now, url, "f4_1_1.dwg", false, true, "", service.Token, null)));
+            Assert.False(File.Exists(service.Folder + "/nas/p1/pk1/s1/JG/f4_1_1.dwg"));
         }
     }
 }

@@ -15,10 +15,12 @@ namespace EvbeLia.Tests
     public class ProjectModelTests : IClassFixture<ServiceFixture>
     {
         private readonly ProjectModel model = new ProjectModel();
+        private readonly ServiceFixture service;
         private readonly string token;
 
         public ProjectModelTests(ServiceFixture service)
         {
+            this.service = service;
             token = service.Token;
         }
 
@@ -117,6 +119,11 @@ namespace EvbeLia.Tests
             Assert.True(ProjectModel.IsAllowedPlotDwgToPdfArea(plot).isAllowed);
             Assert.True(ProjectModel.InsertToDbAfterPlotedToPdfAaea(new DataOfDwgPlotedToPDFArea { projectId = "p1", dwgFileId = "f2", pdfs = pdf }));
             Assert.False(ProjectModel.IsAllowedPlotDwgToPdfArea(plot).isAllowed);
+            service.WithoutService(() =>
+            {
+                Assert.Null(ProjectModel.IsAllowedPlotDwgToPdfArea(plot));
+                Assert.False(ProjectModel.InsertToDbAfterPlotedToPdfAaea(new DataOfDwgPlotedToPDFArea { projectId = "p1", dwgFileId = "f1", pdfs = pdf }));
+            });
 
             var area = new List<PDFDrawFileData>();
             bool bError = true;

@@ -19,15 +19,14 @@ namespace EvbeLia.Tests
         public readonly Server Server;
         public readonly string Folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
 
+        private readonly string url;
+
         public ServiceFixture()
         {
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
+            int port = FreePort();
             Server = new Server(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "seed.json")), Path.Combine(Folder, "nas"));
             Server.Start(port);
-            string url = "http://127.0.0.1:" + port + "/";
+            url = "http://127.0.0.1:" + port + "/";
             IniUtil.WriteValue(CommonConstant.COMMOM_SECTION, CommonConstant.SERVICE_URL_KEY, url, CommonUtil.GetConfigFile());
             IniUtil.WriteValue(CommonConstant.COMMOM_SECTION, CommonConstant.OAUTH_URL_KEY, url, CommonUtil.GetConfigFile());
             IniUtil.WriteValue(CommonConstant.COMMOM_SECTION, CommonConstant.NAS_URL_KEY, url, CommonUtil.GetConfigFile());
@@ -36,6 +35,26 @@ namespace EvbeLia.Tests
             ApplicationVariable.workSpace = Path.Combine(Folder, "ws");
             Hashtable login = new LoginModel().loginVertify("zhangsan", "123456");
             ApplicationVariable.tokenInfo = (TokenInfo)login["tokeninfo"];
+        }
+
+        private static int FreePort()
+        {
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            return port;
+        }
+
+        /// <summary>
+        /// runs the action with the service address (not the NAS one) at a closed port, so each
+        /// service call fails
+        /// </summary>
+        public void WithoutService(Action action)
+        {
+            IniUtil.WriteValue(CommonConstant.COMMOM_SECTION, CommonConstant.SERVICE_URL_KEY, "http://127.0.0.1:" + FreePort() + "/", CommonUtil.GetConfigFile());
+            try { action(); }
+            finally { IniUtil.WriteValue(CommonConstant.COMMOM_SECTION, CommonConstant.SERVICE_URL_KEY, url, CommonUtil.GetConfigFile()); }
         }
 
         public string Token
