@@ -76,16 +76,16 @@ namespace EvbeLia
 						}
 						if (base64string != null)
 						{
-							byte[] array = Convert.FromBase64String(base64string);
+							byte[] fileBytes = Convert.FromBase64String(base64string);
 							// The decoded bytes are checked before touching disk, so a corrupt
 							// payload never overwrites the existing file.
-							string tempmd5 = FileUtil.GetByteFileMD5(array);
+							string tempmd5 = FileUtil.GetByteFileMD5(fileBytes);
 							if (!md5.Equals(tempmd5))
 							{
 								Error = "网络传输过程丢失数据";
 								return Returnvalue;
 							}
-							Returnvalue = WriteFile(array, path + name);
+							Returnvalue = WriteFile(fileBytes, path + name);
 							if (Returnvalue)
 							{
 								// Re-hashing the written file catches a write that succeeded but

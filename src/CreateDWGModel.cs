@@ -28,10 +28,8 @@ namespace EvbeLia
 			TemplateRequestData requestdata = JsonConvert.DeserializeObject<TemplateRequestData>(resultdata);
 			if (requestdata.code.Equals(CommonConstant.REQ_STATUS_CODE_OK))
 			{
-				TemplateData data = requestdata.data;
-				List<TemplateInfo> tempdatalist = data.LIST;
-				string[] array = spCodes;
-				foreach (string specialtycode in array)
+				List<TemplateInfo> tempdatalist = requestdata.data.LIST;
+				foreach (string specialtycode in spCodes)
 				{
 					List<TemplateInfo> templatelist = new List<TemplateInfo>();
 					foreach (TemplateInfo item in tempdatalist)
@@ -46,9 +44,8 @@ namespace EvbeLia
 			}
 			else
 			{
-				TemplateData data2 = requestdata.data;
 				// A non-OK reply is raised as an exception carrying the server message.
-				throw new Exception(data2.MSG);
+				throw new Exception(requestdata.data.MSG);
 			}
 			return temptable;
 		}
@@ -72,17 +69,16 @@ namespace EvbeLia
 				{
 					string filenamenoex = FileUtil.GetFileNameWithoutExtension(newDwgPath + newDwgFileName);
 					string extension = FileUtil.GetExtension(newDwgFileName);
-					DateTime now = DateTime.Now;
-					string time = now.ToString("yyyy-MM-dd");
+					string time = DateTime.Now.ToString("yyyy-MM-dd");
 					File.Copy(newDwgPath + newDwgFileName, newDwgPath + filenamenoex + "(" + time + ")" + extension, true);
 				}
 				FileUtil.DeleteFile(newDwgPath + newDwgFileName);
 				if (FileUtil.CopyFile(templatefile, newDwgPath + newDwgFileName))
 				{
 					// Timestamps are reset because a copy keeps the template's own times.
-					DateTime time2 = DateTime.Now;
-					File.SetCreationTime(newDwgPath + newDwgFileName, time2);
-					File.SetLastWriteTime(newDwgPath + newDwgFileName, time2);
+					DateTime now = DateTime.Now;
+					File.SetCreationTime(newDwgPath + newDwgFileName, now);
+					File.SetLastWriteTime(newDwgPath + newDwgFileName, now);
 					return true;
 				}
 				return false;
@@ -108,8 +104,7 @@ namespace EvbeLia
 			}
 			else
 			{
-				CreateDwgData data2 = requestdata.data;
-				throw new Exception(data2.MSG);
+				throw new Exception(requestdata.data.MSG);
 			}
 			dwgFileIDout = CommonUtil.objToStr(dwgFileID);
 			dwgFileDetailIdout = CommonUtil.objToStr(dwgFileDetailId);

@@ -52,8 +52,7 @@ namespace EvbeLia
 			try
 			{
 				DrawFrameModel model = new DrawFrameModel();
-				List<DrawFrame> result = model.getDrawFrameAndAttributeList(ApplicationVariable.tokenInfo.access_token, false);
-				return result;
+				return model.getDrawFrameAndAttributeList(ApplicationVariable.tokenInfo.access_token, false);
 			}
 			catch
 			{
@@ -87,7 +86,6 @@ namespace EvbeLia
 					{
 						foreach (CreatePDFTempFileNode item in allFileList)
 						{
-							string dwgFileName2 = item.dwgFileName;
 							string localfile;
 							if (item.type == 1)
 							{
@@ -97,7 +95,7 @@ namespace EvbeLia
 							{
 								localfile = CommonUtil.GetLocalDwgFinishFilePath(item.projectId, item.projectPacketId, item.projectSubitemId, item.specialtyCode);
 							}
-							localfile = FileUtil.ToRealDirectory(localfile) + dwgFileName2;
+							localfile = FileUtil.ToRealDirectory(localfile) + item.dwgFileName;
 							item.localfile = localfile;
 							bLoginOpen = false;
 							// Files already open are left open afterwards; only files opened here
@@ -131,14 +129,14 @@ namespace EvbeLia
 					try
 					{
 						bNeedShowInfo = true;
-						foreach (CreatePDFTempFileNode item2 in allFileList)
+						foreach (CreatePDFTempFileNode item in allFileList)
 						{
 							CADUtil.SetBarProgressCurPos(++count);
 							string errorInfo = "";
-							string dwgFileName = item2.dwgFileName;
+							string dwgFileName = item.dwgFileName;
 							try
 							{
-								Document doc = CADUtil.GetDocumentByFileName(item2.localfile);
+								Document doc = CADUtil.GetDocumentByFileName(item.localfile);
 								if (doc != null)
 								{
 									// Plotting works on the active document, so the drawing is
@@ -147,12 +145,12 @@ namespace EvbeLia
 									{
 										Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument = doc;
 									}
-									errorInfo = CreatePdfAndUpload(item2.localfile, tempFold, dwgFileName, type, item2, ctbFilename, drawFrameList);
-									if (item2.isNeedClose)
+									errorInfo = CreatePdfAndUpload(item.localfile, tempFold, dwgFileName, type, item, ctbFilename, drawFrameList);
+									if (item.isNeedClose)
 									{
 										// Closed without saving so the export leaves the drawing
 										// unchanged.
-										CADUtil.CloseFileWithSaveFlag(item2.localfile, false);
+										CADUtil.CloseFileWithSaveFlag(item.localfile, false);
 									}
 								}
 								else
@@ -172,7 +170,7 @@ namespace EvbeLia
 								{
 									NameandError nameandError = new NameandError();
 									nameandError.errorInfo = errorInfo;
-									nameandError.fileName = item2.dwgFileName;
+									nameandError.fileName = item.dwgFileName;
 									resultInfoList.Add(nameandError);
 								}
 							}
@@ -234,20 +232,20 @@ namespace EvbeLia
 			}
 			else if (type == 0 && finishedFileList != null)
 			{
-				foreach (FinishedDwgFileData item2 in finishedFileList)
+				foreach (FinishedDwgFileData item in finishedFileList)
 				{
-					CreatePDFTempFileNode createPDFTempFileNode2 = new CreatePDFTempFileNode();
-					createPDFTempFileNode2.dwgFileName = item2.dwgFileName;
-					createPDFTempFileNode2.dwgFileDetailId = item2.dwgFileDetailId;
-					createPDFTempFileNode2.dwgFileId = item2.dwgFileId;
-					createPDFTempFileNode2.specialtyCode = item2.specialtyCode;
-					createPDFTempFileNode2.projectId = projectId;
-					createPDFTempFileNode2.projectPacketId = projectPacketId;
-					createPDFTempFileNode2.projectSubitemId = projectSubitemId;
-					createPDFTempFileNode2.type = 0;
-					createPDFTempFileNode2.partsFlag = item2.partsFlag;
-					createPDFTempFileNode2.userId = item2.designerUserId;
-					fileList.Add(createPDFTempFileNode2);
+					CreatePDFTempFileNode createPDFTempFileNode = new CreatePDFTempFileNode();
+					createPDFTempFileNode.dwgFileName = item.dwgFileName;
+					createPDFTempFileNode.dwgFileDetailId = item.dwgFileDetailId;
+					createPDFTempFileNode.dwgFileId = item.dwgFileId;
+					createPDFTempFileNode.specialtyCode = item.specialtyCode;
+					createPDFTempFileNode.projectId = projectId;
+					createPDFTempFileNode.projectPacketId = projectPacketId;
+					createPDFTempFileNode.projectSubitemId = projectSubitemId;
+					createPDFTempFileNode.type = 0;
+					createPDFTempFileNode.partsFlag = item.partsFlag;
+					createPDFTempFileNode.userId = item.designerUserId;
+					fileList.Add(createPDFTempFileNode);
 				}
 			}
 			return fileList;
@@ -437,8 +435,7 @@ namespace EvbeLia
 				return false;
 			}
 			ProjectModel projectModel = new ProjectModel();
-			bool flag = projectModel.CreateDwgPDF(param, ApplicationVariable.tokenInfo.access_token);
-			return flag;
+			return projectModel.CreateDwgPDF(param, ApplicationVariable.tokenInfo.access_token);
 		}
 	}
 }

@@ -187,10 +187,9 @@ namespace EvbeLia
 
         private void SetImageFrameSystemVar()
         {
-            short val = 0;
             // The cast assumes IMAGEFRAME comes back as a short; any other boxed type would throw
             // here.
-            val = (short)Autodesk.AutoCAD.ApplicationServices.Application.TryGetSystemVariable("IMAGEFRAME");
+            short val = (short)Autodesk.AutoCAD.ApplicationServices.Application.TryGetSystemVariable("IMAGEFRAME");
             //val equals 1 or 2 means image frame existing
             if (val == 1 || val == 2)
             {
