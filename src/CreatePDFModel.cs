@@ -330,9 +330,8 @@ namespace EvbeLia
 							{
 								item.drawMd5code = FileUtil.GetFileMD5(item.localFile);
 								string newpdfurl = serverdir + item.fileName;
-								// Drops the first 24 characters of the storage path, so the stored
-								// URL is relative to that prefix.
-								item.pdfFileUrl = newpdfurl.Substring(24);
+								// Drops the NAS root folder, so the stored URL is relative to it.
+								item.pdfFileUrl = newpdfurl.Substring(CommonConstant.NAS_SERVER_PATH.Length);
 								okCreateDdfDataList.Add(item);
 							}
 							else

@@ -28,7 +28,7 @@ namespace CDCS_Static
 
         #region 文件和NAS
         public const string PC3_FILE_NAME = "DWG To PDF.pc3";
-        public const string NAS_SERVER_PATH = "/volume1/CDC/ProjectFile";   //24个字符
+        public const string NAS_SERVER_PATH = "/volume1/CDC/ProjectFile";
         public const string UPLOAD_SUCCESS_FLAG = "UPLOAD_SUCCESS";
         public const string FILE_NAME_ILLEGAL_CHA = @"\\/:*?""<>|";
         #endregion
