@@ -53,7 +53,7 @@ namespace EvbeLia
                         loginHashtable.Add("tokeninfo", token);
                         loginHashtable.Add("staticrole", staticRoles);
 
-                        ELoginFlag verifyUserDetail = (ELoginFlag)Enum.ToObject(typeof(ELoginFlag), ELoginFlag.kUserDetailFailed);
+                        ELoginFlag verifyUserDetail = ELoginFlag.kUserDetailFailed;
                         loginHashtable.Add("ErrorInfo", CommonUtil.GetEnumDescription(verifyUserDetail));
                     }
                 }
@@ -69,7 +69,7 @@ namespace EvbeLia
             else
             {
                 // A non-OK response code reuses the user-detail failure reason.
-                ELoginFlag verifyFlag = (ELoginFlag)Enum.ToObject(typeof(ELoginFlag), ELoginFlag.kUserDetailFailed);
+                ELoginFlag verifyFlag = ELoginFlag.kUserDetailFailed;
                 loginHashtable.Add("ErrorInfo", CommonUtil.GetEnumDescription(verifyFlag));
                 loginHashtable.Add("verifyflag", "1");
             }
