@@ -57,10 +57,10 @@ namespace EvbeLia
             string respone = ProjectAPI.getProjectBatchByProjectPacketId(packetId, token);
             if (respone != null && !respone.Equals(""))
             {
-                ProjectBatchRequestData projectPacketRequestData = JsonConvert.DeserializeObject<ProjectBatchRequestData>(respone);
-                if (projectPacketRequestData.code.Equals(CommonConstant.REQ_STATUS_CODE_OK))
+                ProjectBatchRequestData projectBatchRequestData = JsonConvert.DeserializeObject<ProjectBatchRequestData>(respone);
+                if (projectBatchRequestData.code.Equals(CommonConstant.REQ_STATUS_CODE_OK))
                 {
-                    projectbatchlist = projectPacketRequestData.data.LIST;
+                    projectbatchlist = projectBatchRequestData.data.LIST;
                 }
             }
 
@@ -80,10 +80,10 @@ namespace EvbeLia
             string respone = ProjectAPI.getSubitemType(token);
             if (respone != null && !respone.Equals(""))
             {
-                SubitemTypeRequestData projectPacketRequestData = JsonConvert.DeserializeObject<SubitemTypeRequestData>(respone);
-                if (projectPacketRequestData.code.Equals(CommonConstant.REQ_STATUS_CODE_OK))
+                SubitemTypeRequestData subitemTypeRequestData = JsonConvert.DeserializeObject<SubitemTypeRequestData>(respone);
+                if (subitemTypeRequestData.code.Equals(CommonConstant.REQ_STATUS_CODE_OK))
                 {
-                    subItemTypeList = projectPacketRequestData.data.LIST;
+                    subItemTypeList = subitemTypeRequestData.data.LIST;
                 }
             }
 

@@ -710,17 +710,17 @@ namespace EvbeLia
         /// <returns></returns>
         public List<DwgFileWithDrawCode> GetSubitemFileDrawCodeOfDesignArea(string projectId, string subitemId, string specialtyCode, string token)
         {
-            List<DwgFileWithDrawCode> pdfData = null;
+            List<DwgFileWithDrawCode> drawCodeFileList = null;
             string result = ProjectAPI.GetSubitemFileDrawCodeOfDesignArea(projectId, subitemId, specialtyCode, token);
             if (result != null && !result.Equals(""))
             {
                 DwgFileWithDrawCodeRequestData resultData = JsonConvert.DeserializeObject<DwgFileWithDrawCodeRequestData>(result);
                 if (resultData.code.Equals(CommonConstant.REQ_STATUS_CODE_OK))
                 {
-                    pdfData = resultData.data.LIST;
+                    drawCodeFileList = resultData.data.LIST;
                 }
             }
-            return pdfData;
+            return drawCodeFileList;
         }
 
         /// <summary>
